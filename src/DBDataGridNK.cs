@@ -179,11 +179,6 @@ namespace GarroTix.Controls
                     // selection does not clear it before a drag; it is replayed on mouse up.
                     if (allowMultiRowDrag)
                         return;
-
-                    // Single-row mode clears the drag box, so the check in OnMouseMove never
-                    // starts a drag.
-                    dragBoxFromMouseDown = Rectangle.Empty;
-                    mouseDownHolder = null;
                 }
             }
             base.OnMouseDown(e);

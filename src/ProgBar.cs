@@ -166,7 +166,7 @@ namespace GarroTix.Controls {
 			Brush fore = new SolidBrush(ForeColor);
 			Pen pen = new Pen(border);
 			if (idx > 0) e.Graphics.FillRectangle(fill, new Rectangle(y, w, idx, Height - h));
-			if (idx < Width) e.Graphics.FillRectangle(back, new Rectangle(idx, y, Width - h - idx, Height - h));
+			if (idx < Width) e.Graphics.FillRectangle(back, new Rectangle(y + idx, y, Width - h - idx, Height - h));
 			Point[] pts = new Point[5];
 			if (showBorder) {
 				pts[0].X = 0;

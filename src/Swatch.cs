@@ -15,6 +15,7 @@ public Swatch (  )
 this.Width = 25;
 this.Height = 25;
 borderWidth = 1;
+SetStyle(ControlStyles.SupportsTransparentBackColor, true);
 }
 
 public int BorderWidth {

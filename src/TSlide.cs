@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace GarroTix.Controls {
     /// <summary>
-    /// Two-thumb slider that paints into a private 24-bit bitmap and then copies it to the screen.
+    /// Two-thumb slider that paints into a private 32-bit bitmap and then copies it to the screen.
     /// Thumb positions are pixel offsets from 0 to Width - ThumbWidth - 1, and the rule line starts
     /// half a thumb in from the left edge.
     /// </summary>
@@ -689,10 +689,10 @@ namespace GarroTix.Controls {
                 }
                 // The buffer is reused and rebuilt only when the control size has changed.
                 if(TBmp == null)
-                    TBmp = new Bitmap(Width,Height,PixelFormat.Format24bppRgb);
+                    TBmp = new Bitmap(Width,Height,PixelFormat.Format32bppRgb);
                 else if(TBmp.Width != Width || TBmp.Height != Height) {
                     TBmp.Dispose();
-                    TBmp = new Bitmap(Width,Height,PixelFormat.Format24bppRgb);
+                    TBmp = new Bitmap(Width,Height,PixelFormat.Format32bppRgb);
                 }
                 Rectangle rect1;
                 Point[] poly    = new Point[3];

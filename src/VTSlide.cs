@@ -592,10 +592,10 @@ namespace GarroTix.Controls {
 			}
 
 			// The buffer matches the client size and is rebuilt whenever that size changes.
-			if(this._buffer==null) this._buffer = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+			if(this._buffer==null) this._buffer = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 			else if(this._buffer.Width!=this.Width || this._buffer.Height!=this.Height) {
 				this._buffer.Dispose();
-				this._buffer = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+				this._buffer = new Bitmap(this.Width, this.Height, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
 			}
 
 			Point[] _tri=new Point[3];
