@@ -156,6 +156,8 @@ namespace GarroTix.Controls
             if ((e.Button & MouseButtons.Left) == MouseButtons.Left)
             {
                 fileDropStarted = false;
+                // A press off the rows must not replay or drag an earlier row press.
+                mouseDownHolder = null;
                 
                 // Get the index of the item the mouse is below.
                 rowIndexFromMouseDown = this.HitTest(e.X, e.Y).RowIndex;

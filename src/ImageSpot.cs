@@ -85,6 +85,7 @@ namespace GarroTix.Controls {
       // Double clicks are not raised as DoubleClick events.
       SetStyle(ControlStyles.StandardDoubleClick, false);
       DoubleBuffered = true;
+      ResizeRedraw = true;
       moTransparent = Color.FromKnownColor(KnownColor.Magenta);
       Width = 25;
       Height = 25;
@@ -153,6 +154,7 @@ namespace GarroTix.Controls {
           rect = new Rectangle(x, y, controlWidth, controlHeight);
           e.Graphics.DrawImage(moImage, rect, 0, 0, controlWidth, controlHeight, GraphicsUnit.Pixel, att);
         }
+        att.Dispose();
       } else {
         // The default index -1 means no list image is drawn. An index past the end of the list is
         // ignored as well.
@@ -162,7 +164,10 @@ namespace GarroTix.Controls {
             // at.
             x = (this.Width - mlImages.ImageSize.Width) / 2;
             y = (this.Height - mlImages.ImageSize.Height) / 2;
-            e.Graphics.DrawImage(mlImages.Images[mnImageIndex], new Rectangle(x, y, mlImages.ImageSize.Width, mlImages.ImageSize.Height));
+            // The list hands out a new copy on each read, so it is disposed after drawing.
+            Image oListImage = mlImages.Images[mnImageIndex];
+            e.Graphics.DrawImage(oListImage, new Rectangle(x, y, mlImages.ImageSize.Width, mlImages.ImageSize.Height));
+            oListImage.Dispose();
           }
         }
       }

@@ -18,6 +18,7 @@ namespace GarroTix.Controls {
 			bstyle = BorderStyle.Fixed3D;
 			DoubleBuffered = true;
 			SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+			SetStyle(ControlStyles.ResizeRedraw, true);
 		}
 		public BorderStyle BorderStyle {
 			get {return bstyle;}

@@ -20,6 +20,7 @@ namespace GarroTix.Controls {
 		long position;
 		public ProgBar() : base() {
 			DoubleBuffered = true;
+			ResizeRedraw = true;
 			fillClr = Color.FromArgb(192,192,192);
 			ForeColor = Color.Black;
 			BackColor = Color.White;

@@ -28,6 +28,7 @@ public SpeedButton (  )
 // With StandardDoubleClick off, rapid clicks do not raise DoubleClick.
 SetStyle(ControlStyles.StandardDoubleClick, false);
 DoubleBuffered = true;
+ResizeRedraw = true;
 // Pixels of this colour are keyed out only when Image is drawn. Image-list entries are drawn
 // without the key.
 transparentColor = Color.FromKnownColor(KnownColor.Magenta);
@@ -351,6 +352,7 @@ disabledImage.Dispose();
 e.Graphics.DrawImage(image, destination, 0, 0, drawWidth, drawHeight, GraphicsUnit.Pixel, attributes);
 }
 }
+attributes.Dispose();
 } else {
 if ( buttonIndex >= 0 ) {
 // The normal list is used only when enabled and the disabled list only when disabled. A missing
@@ -359,12 +361,17 @@ if ( Enabled == true && normalImages != null && buttonIndex >= 0 ) {
 if ( buttonIndex < normalImages.Images.Count ) {
 left = (Width - normalImages.ImageSize.Width) / 2;
 top = (Height - normalImages.ImageSize.Height) / 2;
-e.Graphics.DrawImage( normalImages.Images[ButtonIndex], new Rectangle(left, top, normalImages.ImageSize.Width, normalImages.ImageSize.Height));
+// The list hands out a new copy on each read, so each copy is disposed after use.
+Image listImage = normalImages.Images[ButtonIndex];
+e.Graphics.DrawImage( listImage, new Rectangle(left, top, normalImages.ImageSize.Width, normalImages.ImageSize.Height));
+listImage.Dispose();
 }
 }
 if ( Enabled == false && disabledImages != null && buttonIndex >= 0 ) {
 if ( buttonIndex < disabledImages.Images.Count ) {
-Image disabledImage = ToolStripRenderer.CreateDisabledImage(disabledImages.Images[ButtonIndex]);
+Image listImage = disabledImages.Images[ButtonIndex];
+Image disabledImage = ToolStripRenderer.CreateDisabledImage(listImage);
+listImage.Dispose();
 left = (Width - disabledImages.ImageSize.Width) / 2;
 top = (Height - disabledImages.ImageSize.Height) / 2;
 e.Graphics.DrawImage( disabledImage, new Rectangle(left, top, disabledImages.ImageSize.Width, disabledImages.ImageSize.Height));

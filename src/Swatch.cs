@@ -16,6 +16,7 @@ this.Width = 25;
 this.Height = 25;
 borderWidth = 1;
 SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+SetStyle(ControlStyles.ResizeRedraw, true);
 }
 
 public int BorderWidth {

@@ -49,6 +49,7 @@ namespace GarroTix.Controls {
         // constructors
         public TSlide() {
             DoubleBuffered       = true;
+            ResizeRedraw         = true;
             TTimer               = null;
             TBmp                 = null;
             TWd                  = 12;
@@ -485,8 +486,8 @@ namespace GarroTix.Controls {
             set {
                 if(value != TNR) {
                     TNR             = value;
-                    // Same push-apart rule, applied whenever the flag changes.
-                    if (TP2 - TP1 < TNearR) {
+                    // Same push-apart rule, applied when the flag turns on for a pair.
+                    if (TNR && TPair && TP2 - TP1 < TNearR) {
                         // need to move thets a little apart
                         TP1         = TP2 - TNearR;
                         if(TP1 < 0) {
@@ -544,7 +545,7 @@ namespace GarroTix.Controls {
         /// <summary>
         /// Nothing is sent when no handler is attached. While a thumb is being dragged (TSMode
         /// set), an event is sent only if the position differs from the last one reported.
-        /// Otherwise it is always sent, and TLast is left unchanged.
+        /// Otherwise it is always sent, and TLast records it.
         /// </summary>
         private void SendPosEvent(int slidenum) {
             // check for null event and send position event
@@ -557,8 +558,10 @@ namespace GarroTix.Controls {
                         TLast1      = TP1;
                     }
                 }
-                else
+                else {
                     OnPosition1(tc);
+                    TLast1          = TP1;
+                }
             }
             else if (slidenum == 2 && OnPosition2 != null) {
                 tc.NewPos           = TP2;
@@ -568,8 +571,10 @@ namespace GarroTix.Controls {
                         TLast2      = TP2;
                     }
                 }
-                else
+                else {
                     OnPosition2(tc);
+                    TLast2          = TP2;
+                }
             }
         }
         private void EditTPos1(int value) {
@@ -848,17 +853,18 @@ namespace GarroTix.Controls {
             if (TX < 0) TX = 0;
             // Clamped with the TLWidth left by the last paint or conversion.
             if (TX >= TLWidth) TX = TLWidth - 1;
-            // A new timer is started on every press. TLast is seeded with the current positions so
-            // that only real changes are reported during the drag.
+            // A new timer replaces any running one on every press. TLast is seeded with the current
+            // positions so that only real changes are reported during the drag.
             if(TTEnable) {
                 // create a timer that executes this event
+                if (TTimer != null) TTimer.Dispose();
                 TTimer                  = new System.Windows.Forms.Timer();
                 TTimer.Tick            += new System.EventHandler(this.TimerEvent);
                 TTimer.Interval         = TInt;
                 TTimer.Enabled          = true;
-                TLast1                  = TP1;
-                TLast2                  = TP2;
             }
+            TLast1                      = TP1;
+            TLast2                      = TP2;
             if((e.Button & MouseButtons.Left) == MouseButtons.Left && Enabled) {
                 bool Chg  = false;
                 int PC    = TWd / 2;
@@ -1018,7 +1024,7 @@ namespace GarroTix.Controls {
                 // Each move restarts the countdown. The timer therefore fires only once the
                 // pointer has rested for TInterval ms, and repeats with no movement are dropped by
                 // SendPosEvent.
-                if (TTEnable) {
+                if (TTEnable && TTimer != null) {
                     TTimer.Enabled    = false;
                     TTimer.Interval   = TInt;
                     TTimer.Enabled    = true;

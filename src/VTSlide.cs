@@ -62,6 +62,7 @@ namespace GarroTix.Controls {
 
 		public VTSlide():base() {
 			this.DoubleBuffered=true;
+			this.ResizeRedraw=true;
 
 			this._stopTimer=null;
 			this._buffer=null;
@@ -441,8 +442,8 @@ namespace GarroTix.Controls {
 			set {
 				if(value!=this._nearStop) {
 					this._nearStop = value;
-					// Separation is re-applied on any change of this flag, whatever UsePair is.
-					if(this._pos2-this._pos1<this._nearRange) {
+					// Separation is re-applied when the flag turns on while a pair is used.
+					if(this._nearStop && this._usePair && this._pos2-this._pos1<this._nearRange) {
 						this._pos1 = this._pos2-this._nearRange;
 						if(this._pos1<0) { this._pos1 = 0; this._pos2 = this._nearRange; this.FirePosition(2); }
 						this.FirePosition(1);
@@ -501,14 +502,14 @@ namespace GarroTix.Controls {
 				_args.NewPos=this._pos1;
 				if(this._dragThumb!=0) {
 					if(this._pos1!=this._lastPos1) this._position1Handlers(_args);
-					this._lastPos1=this._pos1;
 				} else { this._position1Handlers(_args); }
+				this._lastPos1=this._pos1;
 			} else if(thumb==2 && this._position2Handlers!=null) {
 				_args.NewPos=this._pos2;
 				if(this._dragThumb!=0) {
 					if(this._pos2!=this._lastPos2) this._position2Handlers(_args);
-					this._lastPos2=this._pos2;
 				} else { this._position2Handlers(_args); }
+				this._lastPos2=this._pos2;
 			}
 		}
 
@@ -734,18 +735,18 @@ namespace GarroTix.Controls {
 			if(_my<0) _my=0;
 			if(_my>=this._positions) _my=this._positions-1;
 
-			// A fresh timer starts with each press, and OnMouseMove restarts it on every move, so
+			// A fresh timer replaces any earlier one with each press, and OnMouseMove restarts it on every move, so
 			// it ticks only after the mouse has rested for TInterval. The baseline below makes the
 			// first tick report only thumbs that actually moved.
 			if(this._delayedChange) {
+				if(this._stopTimer!=null) this._stopTimer.Dispose();
 				this._stopTimer=new System.Windows.Forms.Timer();
 				this._stopTimer.Tick+=new EventHandler(this.OnStopTimerTick);
 				this._stopTimer.Interval=this._timerInterval;
 				this._stopTimer.Enabled=true;
-
-				this._lastPos1=this._pos1;
-				this._lastPos2=this._pos2;
 			}
+			this._lastPos1=this._pos1;
+			this._lastPos2=this._pos2;
 
 			if((e.Button&MouseButtons.Left)==MouseButtons.Left) {
 				if(this.Enabled) {
@@ -833,7 +834,7 @@ namespace GarroTix.Controls {
 			if(this._dragThumb!=0) {
 				// Remembered so that a later press on stacked thumbs picks this thumb again.
 				this._lastDrag=this._dragThumb;
-				if(this._delayedChange) {
+				if(this._delayedChange && this._stopTimer!=null) {
 					this._stopTimer.Enabled=false;
 					this._stopTimer.Interval=this._timerInterval;
 					this._stopTimer.Enabled=true;

@@ -128,6 +128,20 @@ namespace GarroTix.Controls.Tests
             grid.FileDropEvent += (out string[] items) => { asked++; items = new[] { "/tmp/a.txt", "/tmp/" + asked + ".txt" }; };
             Assert.Equal(new[] { "/tmp/a.txt", "/tmp/2.txt" }, (string[])DragFirstRow(grid, -1, 2).GetData(DataFormats.FileDrop));
             Assert.Equal(2, asked);
+
+            grid = Grid();
+            grid.Height = 150;
+            using (UI.Show(grid))
+            {
+                Rectangle cell = grid.GetCellDisplayRectangle(0, 1, false);
+                UI.Call(grid, "OnMouseDown", UI.Mouse(cell.X + 5, cell.Y + 5));
+                UI.Call(grid, "OnMouseUp", UI.Mouse(cell.X + 5, cell.Y + 5));
+                Assert.Equal(1, grid.CurrentCell.RowIndex);
+                grid.CurrentCell = grid[0, 0];
+                UI.Call(grid, "OnMouseDown", UI.Mouse(100, 110));
+                UI.Call(grid, "OnMouseUp", UI.Mouse(100, 110));
+                Assert.Equal(0, grid.CurrentCell.RowIndex);
+            }
         }
     }
 }

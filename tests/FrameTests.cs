@@ -85,6 +85,8 @@ namespace GarroTix.Controls.Tests
                         Assert.True(UI.Is(Color.Blue, b.GetPixel(12, 3)));
                         Assert.True(UI.Is(Color.Blue, b.GetPixel(21, 12)));
                     }
+                    using (Bitmap b = UI.Resized(swatch, new Size(40, 25)))
+                        Assert.True(UI.Is(Color.Blue, b.GetPixel(24, 12)));
                     swatch.BackColor = Color.Transparent;
                     using (Bitmap b = UI.Snap(swatch))
                         Assert.True(UI.Is(SystemColors.Control, b.GetPixel(12, 12)));

@@ -11,12 +11,16 @@ namespace GarroTix.Controls.Tests
         {
             var spot = new ImageSpot { ScaleImages = false, Image = SpeedButtonTests.Keyed(8) };
             using (UI.Show(spot))
-            using (Bitmap b = UI.Snap(spot))
             {
-                Assert.True(UI.Is(spot.BackColor, b.GetPixel(8, 8)));
-                Assert.True(SpeedButtonTests.Reddish(b.GetPixel(9, 8)));
-                Assert.True(SpeedButtonTests.Reddish(b.GetPixel(15, 15)));
-                Assert.True(UI.Is(spot.BackColor, b.GetPixel(16, 15)));
+                using (Bitmap b = UI.Snap(spot))
+                {
+                    Assert.True(UI.Is(spot.BackColor, b.GetPixel(8, 8)));
+                    Assert.True(SpeedButtonTests.Reddish(b.GetPixel(9, 8)));
+                    Assert.True(SpeedButtonTests.Reddish(b.GetPixel(15, 15)));
+                    Assert.True(UI.Is(spot.BackColor, b.GetPixel(16, 15)));
+                }
+                using (Bitmap b = UI.Resized(spot, new Size(40, 25)))
+                    Assert.True(UI.Is(spot.BackColor, b.GetPixel(9, 8)));
             }
         }
 

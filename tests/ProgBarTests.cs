@@ -34,6 +34,8 @@ namespace GarroTix.Controls.Tests
                     Assert.True(UI.Is(bar.BorderColor, b.GetPixel(0, 3)));
                     Assert.True(UI.Is(bar.BorderColor, b.GetPixel(99, 3)));
                 }
+                using (Bitmap b = UI.Resized(bar, new Size(150, 25)))
+                    Assert.True(UI.Is(bar.FillColor, b.GetPixel(99, 3)));
             }
         }
 

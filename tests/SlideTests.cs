@@ -51,6 +51,11 @@ namespace GarroTix.Controls.Tests
                     Assert.True(UI.Is(Color.Blue, b.GetPixel(thumb.X, thumb.Y)));
                     Assert.True(UI.Is(slide.BackColor, b.GetPixel(empty.X, empty.Y)));
                 }
+                using (Bitmap b = UI.Resized(slide, new Size(At(115, 20))))
+                {
+                    Point line = At(96, 0);
+                    Assert.True(UI.Is(Color.Red, b.GetPixel(line.X, line.Y)));
+                }
                 Press(slide, 0);
                 Move(slide, 30);
                 Release(slide, 30);
@@ -67,6 +72,12 @@ namespace GarroTix.Controls.Tests
         public void CodeSetPositionsAreClampedAndKeptApart()
         {
             dynamic d = Create();
+            d.TPos1 = 20;
+            d.NearRange = 5;
+            d.NearStop = true;
+            d.NearStop = false;
+            Assert.Equal(20, (int)d.TPos1);
+            Assert.Equal(0, (int)d.TPos2);
             d.TPos2 = 200;
             Assert.Equal(87, (int)d.TPos2);
             d.TPos1 = 30;
@@ -85,7 +96,7 @@ namespace GarroTix.Controls.Tests
             Assert.Equal(5, (int)d.TPos2);
             d.NearRange = 10;
             Assert.Equal(10, (int)d.TPos2);
-            Assert.Equal(new[] { 30, 0, 35, 0, 0 }, Moves1);
+            Assert.Equal(new[] { 20, 30, 0, 35, 0, 0 }, Moves1);
             Assert.Equal(new[] { 87, 40, 5, 10 }, Moves2);
 
             Assert.True(d.Pos1Allowed(0));
@@ -154,6 +165,18 @@ namespace GarroTix.Controls.Tests
                 Assert.Equal(new[] { 20, 40 }, Moves1);
                 UI.Pump(600);
                 Assert.Equal(new[] { 20, 40 }, Moves1);
+                Press(slide, 40);
+                Press(slide, 40);
+                Move(slide, 50);
+                Release(slide, 50);
+                UI.Pump(600);
+                Assert.Equal(new[] { 20, 40, 50 }, Moves1);
+                d.TChange = false;
+                Press(slide, 50);
+                d.TChange = true;
+                Move(slide, 60);
+                Release(slide, 60);
+                Assert.Equal(new[] { 20, 40, 50, 60 }, Moves1);
             }
         }
 

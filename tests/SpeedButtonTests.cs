@@ -39,6 +39,8 @@ namespace GarroTix.Controls.Tests
                     Assert.True(UI.Is(LightLight, b.GetPixel(12, 0)));
                     Assert.True(UI.Is(DarkDark, b.GetPixel(12, 24)));
                 }
+                using (Bitmap b = UI.Resized(button, new Size(40, 25)))
+                    Assert.True(UI.Is(button.BackColor, b.GetPixel(24, 12)));
                 Point p = button.PointToScreen(new Point(12, 12));
                 UI.Xdotool($"mousemove {p.X} {p.Y} click 1");
                 Assert.Equal(1, clicks);

@@ -44,6 +44,14 @@ namespace GarroTix.Controls.Tests
         public static Bitmap Screen(Control control)
         {
             control.Refresh();
+            return Resized(control, control.Size);
+        }
+
+        /// <summary>Resizes a shown control and reads the screen with no repaint beyond the resize's own.</summary>
+        public static Bitmap Resized(Control control, Size size)
+        {
+            Pump(100);
+            control.Size = size;
             Pump(100);
             var bitmap = new Bitmap(control.Width, control.Height);
             using (Graphics g = Graphics.FromImage(bitmap))
