@@ -735,9 +735,9 @@ namespace GarroTix.Controls {
 			if(_my<0) _my=0;
 			if(_my>=this._positions) _my=this._positions-1;
 
-			// A fresh timer replaces any earlier one with each press, and OnMouseMove restarts it on every move, so
-			// it ticks only after the mouse has rested for TInterval. The baseline below makes the
-			// first tick report only thumbs that actually moved.
+			// A fresh timer replaces any earlier one with each press, and OnMouseMove restarts it on
+			// every move, so it ticks only after the mouse has rested for TInterval. The baseline
+			// below makes the first tick report only thumbs that actually moved.
 			if(this._delayedChange) {
 				if(this._stopTimer!=null) this._stopTimer.Dispose();
 				this._stopTimer=new System.Windows.Forms.Timer();
