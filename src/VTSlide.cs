@@ -135,13 +135,11 @@ namespace GarroTix.Controls {
 		/// 494.25, which rounds to 494.
 		/// </summary>
 		public int GetScaledPosition(int position, int maxVal) {
-			double _max=(double)maxVal;
 			this._positions=this.Height-this._thumbWidth;
-			double _range=(double)(this._positions-1);
-			double _scale=_max/_range;
-			double _pos=(double)position;
+			double _range=this._positions-1;
+			double _scale=maxVal/_range;
 			// Math.Round with no mode rounds halves to the even neighbour, so 2.5 becomes 2.
-			int _result=(int)Math.Round(_scale*_pos, 0);
+			int _result=(int)Math.Round(_scale*position, 0);
 
 			if(_result<0) _result=0;
 			if(_result>maxVal) _result=maxVal;
@@ -155,11 +153,9 @@ namespace GarroTix.Controls {
 		/// </summary>
 		public int GetUnscaledPosition(int position, int maxVal) {
 			this._positions=this.Height-this._thumbWidth;
-			double _range=(double)(this._positions-1);
-			double _pos=(double)position;
-			double _product=_range*_pos;
-			double _max=(double)maxVal;
-			int _result=(int)Math.Round(_product/_max,0);
+			double _range=this._positions-1;
+			double _product=_range*position;
+			int _result=(int)Math.Round(_product/maxVal,0);
 
 			if(_result<0) _result=0;
 			if(_result>=this._positions) _result=this._positions-1;
@@ -722,9 +718,9 @@ namespace GarroTix.Controls {
 			base.OnMouseDown(e);
 
 			int _my=e.Y;
-			int _d;
-			int _ltd;
-			bool _upc;
+			int _d1;
+			int _d2;
+			bool _changed;
 
 			int _off;
 
@@ -750,7 +746,7 @@ namespace GarroTix.Controls {
 
 			if((e.Button&MouseButtons.Left)==MouseButtons.Left) {
 				if(this.Enabled) {
-					_upc=false;
+					_changed=false;
 					_off=this._thumbWidth/2;
 
 					// The cursor is within half a thumb of both thumbs. When they are stacked, the
@@ -775,10 +771,10 @@ namespace GarroTix.Controls {
 							if(this._pos1==0) this._dragThumb=2;
 							if(this._pos2==this._positions-1) this._dragThumb=1;
 						} else {
-							_ltd=Math.Abs(_my-this._pos1);
-							_d=Math.Abs(_my-this._pos2);
+							_d1=Math.Abs(_my-this._pos1);
+							_d2=Math.Abs(_my-this._pos2);
 
-							if(_ltd<_d) { this._dragThumb = 1; } else { this._dragThumb = 2; }
+							if(_d1<_d2) { this._dragThumb = 1; } else { this._dragThumb = 2; }
 						}
 					} else if(_my>=this._pos1-_off && _my<=this._pos1+_off) {
 						this._dragThumb = 1;
@@ -791,23 +787,23 @@ namespace GarroTix.Controls {
 								else if(_my>this._pos2) { this._pos2 = _my; if(!this._delayedChange) { this.FirePosition(2); }; this._dragThumb = 2; this.Invalidate(); return; }
 							}
 
-							_ltd=Math.Abs(this._pos1-_my);
-							_d=Math.Abs(this._pos2-_my);
+							_d1=Math.Abs(this._pos1-_my);
+							_d2=Math.Abs(this._pos2-_my);
 
-							if(_ltd>_d && this._usePair) {
-								if(_d!=0) {
-									this._pos2 = _my; this._dragThumb = 2; if(!this._delayedChange) { this.FirePosition(2); }; _upc=true;
+							if(_d1>_d2 && this._usePair) {
+								if(_d2!=0) {
+									this._pos2 = _my; this._dragThumb = 2; if(!this._delayedChange) { this.FirePosition(2); }; _changed=true;
 								}
 							} else {
-								if(_ltd!=0) {
-									this._pos1 = _my; if(!this._delayedChange) { this.FirePosition(1); }; this._dragThumb = 1; _upc=true;
+								if(_d1!=0) {
+									this._pos1 = _my; if(!this._delayedChange) { this.FirePosition(1); }; this._dragThumb = 1; _changed=true;
 								}
 							}
 						}
 					}
 					// Only a jump can break the separation. Thumb 1 is pushed back to NearRange
 					// below thumb 2, and if that passes 0, the pair is rebuilt at 0 and NearRange.
-					if(_upc && this._nearStop && this._usePair && this._pos2-this._pos1<this._nearRange) {
+					if(_changed && this._nearStop && this._usePair && this._pos2-this._pos1<this._nearRange) {
 						this._pos1 = this._pos2-this._nearRange;
 						if(this._pos1<0) {
 							this._pos1 = 0; this._pos2 = this._nearRange;
@@ -824,7 +820,7 @@ namespace GarroTix.Controls {
 		protected override void OnMouseMove(MouseEventArgs e) {
 			base.OnMouseMove(e);
 
-			int _tmp;
+			int _target;
 			int _my=e.Y;
 			
 			_my-=this._thumbWidth/2;
@@ -841,26 +837,26 @@ namespace GarroTix.Controls {
 				}
 
 				if(this._dragThumb==1) {
-					_tmp = _my;
-					if(_tmp<0) _tmp=0;
-					if(_tmp>=this._positions) _tmp=this._positions-1;
+					_target = _my;
+					if(_target<0) _target=0;
+					if(_target>=this._positions) _target=this._positions-1;
 
 					// Keeps _pos1 at least NearRange smaller than _pos2.
-					if(this._usePair && this._nearStop && _tmp+this._nearRange>this._pos2) _tmp=this._pos2-this._nearRange;
+					if(this._usePair && this._nearStop && _target+this._nearRange>this._pos2) _target=this._pos2-this._nearRange;
 
-					if(_tmp!=this._pos1) {
-						this._pos1 = _tmp; if(!this._delayedChange) this.FirePosition(1); this.Invalidate();
+					if(_target!=this._pos1) {
+						this._pos1 = _target; if(!this._delayedChange) this.FirePosition(1); this.Invalidate();
 					}
 				} else {
-					_tmp = _my;
-					if(_tmp<0) _tmp=0;
-					if(_tmp>=this._positions) _tmp=this._positions-1;
+					_target = _my;
+					if(_target<0) _target=0;
+					if(_target>=this._positions) _target=this._positions-1;
 
 					// Keeps _pos2 at least NearRange larger than _pos1.
-					if(this._usePair && this._nearStop && _tmp-this._nearRange<this._pos1) _tmp=this._pos1+this._nearRange;
+					if(this._usePair && this._nearStop && _target-this._nearRange<this._pos1) _target=this._pos1+this._nearRange;
 
-					if(_tmp!=this._pos2) {
-						this._pos2 = _tmp; if(!this._delayedChange) this.FirePosition(2); this.Invalidate();
+					if(_target!=this._pos2) {
+						this._pos2 = _target; if(!this._delayedChange) this.FirePosition(2); this.Invalidate();
 					}
 				}
 			}
