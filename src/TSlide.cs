@@ -17,7 +17,7 @@ namespace GarroTix.Controls {
 
         // field definitions
         private System.Windows.Forms.Timer TTimer = null; // timer for mouse stop events
-        private int             ITemp;               // last active slider
+        private int             TLastMode;           // last active slider
         // public properties with persistance
         private int             TWd;                 // thumb width, 5 to Width/3
         private int             TInt;                // timer interval in milliseconds - min 50
@@ -33,10 +33,10 @@ namespace GarroTix.Controls {
         private bool            TTop;                // true = place slider on the top side of the control, false = bottom
         private int             TP1;                 // slider 1 position - changes
         private int             TP2;                 // slider 2 position - changes
-        private Color           CrossLine;           // drawn line color
-        private Color           CrossOutline;        // outline color
-        private Color           Cross1;              // the main color
-        private Color           Cross2;              // the backup color
+        private Color           TLine;               // drawn line color
+        private Color           TOutline;            // outline color
+        private Color           TFill1;              // left thumb fill color
+        private Color           TFill2;              // right thumb fill color
         private int             TLHeight;            // rule line height, 0 - (height/2) <= Height/2
         private int             TNearR;              // crossover near range, 0 to (Positions - 2)
         // non persistent stuff
@@ -44,7 +44,7 @@ namespace GarroTix.Controls {
         private int             TLWidth;             // width of the rule line
         private int             TLast1;              // used to detect change
         private int             TLast2;              // used to detect change
-        private bool            DPOnChanging = false; // suppress painting while disposing
+        private bool            TDisposing = false; // suppress painting while disposing
 
         // constructors
         public TSlide() {
@@ -64,7 +64,7 @@ namespace GarroTix.Controls {
             TChange              = false;
             TickSame             = false;
             TInt                 = 500;
-            ITemp                = 0;             // no active sliders yet
+            TLastMode            = 0;             // no active sliders yet
             NearRange            = 0;             // off
             TLHeight             = 1;             // 1 pixel line
             TPair                = false;
@@ -80,7 +80,7 @@ namespace GarroTix.Controls {
             ForeColor            = SystemColors.WindowText;
             Width                = 100;
             Height               = 20;
-            DPOnChanging         = false;            
+            TDisposing           = false;            
         }
 
         // event handlers
@@ -128,9 +128,8 @@ namespace GarroTix.Controls {
             double res           = maxVal;
             double W             = TLWidth - 1;
             res                  = res / W;
-            W                    = position;
             int ures;
-            ures                 = (int) Math.Round(res * W,0);
+            ures                 = (int) Math.Round(res * position,0);
             // Clamped so that positions outside the rule still give a value inside 0..maxVal.
             if (ures < 0) ures   = 0;
             if (ures > maxVal) ures = maxVal;
@@ -145,9 +144,8 @@ namespace GarroTix.Controls {
             TLWidth              = Width - TWd;
             double W             = TLWidth - 1;
             double res           = W * position;
-            W                    = maxVal;
             int ures;
-            ures                 = (int) Math.Round(res / W,0);
+            ures                 = (int) Math.Round(res / maxVal,0);
             if (ures < 0) ures   = 0;
             if (ures >= TLWidth) ures = TLWidth - 1;
             return ures;
@@ -200,11 +198,11 @@ namespace GarroTix.Controls {
         [RefreshProperties(RefreshProperties.Repaint)]
         public Color LineColor {
             get {
-                return CrossLine;
+                return TLine;
             }
             set {
-                if (CrossLine != value) {
-                    CrossLine = value;
+                if (TLine != value) {
+                    TLine = value;
                     Invalidate();
                 }
             }
@@ -214,11 +212,11 @@ namespace GarroTix.Controls {
         [RefreshProperties(RefreshProperties.Repaint)]
         public Color TLColor {
             get {
-                return CrossOutline;
+                return TOutline;
             }
             set {
-                if (CrossOutline != value) {
-                    CrossOutline = value;
+                if (TOutline != value) {
+                    TOutline = value;
                     Invalidate();
                 }
             }
@@ -228,11 +226,11 @@ namespace GarroTix.Controls {
         [RefreshProperties(RefreshProperties.Repaint)]
         public Color TF1Color {
             get {
-                return Cross1;
+                return TFill1;
             }
             set {
-                if(Cross1 != value) {
-                    Cross1 = value;
+                if(TFill1 != value) {
+                    TFill1 = value;
                     Invalidate();
                 }
             }
@@ -242,11 +240,11 @@ namespace GarroTix.Controls {
         [RefreshProperties(RefreshProperties.Repaint)]
         public Color TF2Color {
             get {
-                return Cross2;
+                return TFill2;
             }
             set {
-                if(Cross2 != value) {
-                    Cross2 = value;
+                if(TFill2 != value) {
+                    TFill2 = value;
                     Invalidate();
                 }
             }
@@ -518,7 +516,7 @@ namespace GarroTix.Controls {
         protected override void Dispose(bool disposing) {
             // Set first, so that a paint arriving during teardown skips the bitmap that is about
             // to be disposed.
-            DPOnChanging                   = true;
+            TDisposing                     = true;
             if (TTimer != null) {
                 TTimer.Enabled             = false;
                 TTimer.Dispose();
@@ -664,7 +662,7 @@ namespace GarroTix.Controls {
         }
         protected override void OnPaint(PaintEventArgs e) {
             base.OnPaint(e);
-            if(DPOnChanging != true) {
+            if(TDisposing != true) {
                 int PC, r, TFY;
                 TLWidth = Width - TWd;
                 // Width or thumb width may have shrunk since the positions were set, so they are
@@ -712,23 +710,23 @@ namespace GarroTix.Controls {
                     if (TMTicks)  TFY = TTSize;
                     if (TQTicks)  TFY = TTSize;
                 }
-                int Scale;
+                int TickLen;
                 // Percentage to pixels: Height 20 with TickSize 25 gives a 5-pixel band.
                 if (TFY != 0) {
-                    Scale             = Height;
-                    Scale             = Scale * TFY / 100;
-                    TFY               = Scale;
+                    TickLen           = Height;
+                    TickLen           = TickLen * TFY / 100;
+                    TFY               = TickLen;
                 }
                 rect1                 = new Rectangle(0,0,Width,Height);
                 Graphics g            = Graphics.FromImage(TBmp);
                 g.PageUnit            = GraphicsUnit.Pixel;
                 Brush Back            = new SolidBrush(BackColor);
-                Brush TextB           = new SolidBrush(LineColor);
-                Brush C1T             = new SolidBrush(Cross1);
-                Brush C2T             = new SolidBrush(Cross2);
-                Brush BL              = new SolidBrush(CrossOutline);
+                Brush LineB           = new SolidBrush(LineColor);
+                Brush C1T             = new SolidBrush(TFill1);
+                Brush C2T             = new SolidBrush(TFill2);
+                Brush BL              = new SolidBrush(TOutline);
                 g.FillRectangle(Back,rect1);
-                Pen Tp1               = new Pen(TextB,1.0F);
+                Pen Tp1               = new Pen(LineB,1.0F);
                 // Draw the baseline, if the thickness is zero, don't draw.
                 if (TTop) {
                     for (r = 0; r < TLHeight; r++) {
@@ -772,15 +770,15 @@ namespace GarroTix.Controls {
                     }
                 }
                 else if (TETicks && TickSize != 0) {
-                    Scale         = Height;
-                    Scale         = Scale * TickSize / 100;
+                    TickLen       = Height;
+                    TickLen       = TickLen * TickSize / 100;
                     if (TTop) {
-                        g.DrawLine(Tp1,new Point(PC,0),new Point(PC,Scale));
-                        g.DrawLine(Tp1,new Point(PC + TLWidth - 1,0),new Point(PC + TLWidth - 1,Scale));
+                        g.DrawLine(Tp1,new Point(PC,0),new Point(PC,TickLen));
+                        g.DrawLine(Tp1,new Point(PC + TLWidth - 1,0),new Point(PC + TLWidth - 1,TickLen));
                     }
                     else {
-                        g.DrawLine(Tp1,new Point(PC,Height - 1),new Point(PC,Height - 1 - Scale));
-                        g.DrawLine(Tp1,new Point(PC + TLWidth - 1,Height - 1),new Point(PC + TLWidth - 1,Height - 1 - Scale));
+                        g.DrawLine(Tp1,new Point(PC,Height - 1),new Point(PC,Height - 1 - TickLen));
+                        g.DrawLine(Tp1,new Point(PC + TLWidth - 1,Height - 1),new Point(PC + TLWidth - 1,Height - 1 - TickLen));
                     }
                 }
                 // The apex touches the line and the base lies on the far edge. The base spans 2 *
@@ -828,7 +826,7 @@ namespace GarroTix.Controls {
                 }
                 Tp1.Dispose();
                 Back.Dispose();
-                TextB.Dispose();
+                LineB.Dispose();
                 C1T.Dispose();
                 C2T.Dispose();
                 BL.Dispose();
@@ -876,8 +874,8 @@ namespace GarroTix.Controls {
                         // For coincident thumbs, the thumb dragged last is reused. Failing that,
                         // the half of the rule the click falls in decides. The near-range rules
                         // can then flip the choice.
-                        if (ITemp != 0) {
-                            TSMode            = ITemp;
+                        if (TLastMode != 0) {
+                            TSMode            = TLastMode;
                             if (TNR) {
                                 if (TSMode == 1) {
                                     if (TX > (TP2 - TNearR)) {
@@ -1020,7 +1018,7 @@ namespace GarroTix.Controls {
             if (TSMode != 0) {      // slider has been detected
                 // Remembers the dragged thumb for the coincident-thumb tie-break on the next
                 // press.
-                ITemp                 = TSMode;
+                TLastMode             = TSMode;
                 // Each move restarts the countdown. The timer therefore fires only once the
                 // pointer has rested for TInterval ms, and repeats with no movement are dropped by
                 // SendPosEvent.
