@@ -229,7 +229,7 @@ namespace GarroTix.Controls
 
                                 // DoDragDrop blocks until the drop ends; the returned effect is
                                 // not used.
-                                DragDropEffects dde1 = DoDragDrop(d, DragDropEffects.Copy);
+                                DoDragDrop(d, DragDropEffects.Copy);
                             }
                             else if(allowMultiRowDrag)
                                 DoDragDrop(this.SelectedRows, DragDropEffects.Copy);

@@ -114,7 +114,7 @@ namespace GarroTix.Controls {
 
       // A single Image takes precedence; the image list is used only while Image is null.
       if (moImage != null) {
-        int controlWidth, controlHeight;
+        int drawWidth, drawHeight;
         nImageWidth = moImage.Width;
         nImageHeight = moImage.Height;
 
@@ -125,34 +125,34 @@ namespace GarroTix.Controls {
 
         Rectangle rect;
         bool bScaleImage = mbScaleImages;
-        controlWidth = moImage.Width;
-        controlHeight = moImage.Height;
+        drawWidth = moImage.Width;
+        drawHeight = moImage.Height;
         if (mbScaleImages) {
-          controlWidth = this.Width;
-          controlHeight = this.Height;
+          drawWidth = this.Width;
+          drawHeight = this.Height;
           // Scaling applies only when the control is strictly larger than the image in both
           // dimensions; otherwise the image is drawn at natural size.
-          if (controlWidth <= nImageWidth || controlHeight <= nImageHeight) {
+          if (drawWidth <= nImageWidth || drawHeight <= nImageHeight) {
             bScaleImage = false;
           }
         }
 
         if (bScaleImage) {
           // Scale up
-          x = (Width - controlWidth) / 2;
-          y = (Height - controlHeight) / 2;
-          rect = new Rectangle(x, y, controlWidth, controlHeight);
+          x = (Width - drawWidth) / 2;
+          y = (Height - drawHeight) / 2;
+          rect = new Rectangle(x, y, drawWidth, drawHeight);
           e.Graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
           e.Graphics.DrawImage(moImage, rect, 0, 0, nImageWidth, nImageHeight, GraphicsUnit.Pixel, att);
         } else {
-          controlWidth = moImage.Width;
-          controlHeight = moImage.Height;
+          drawWidth = moImage.Width;
+          drawHeight = moImage.Height;
           // Centred at natural size; a larger image gets a negative offset and is clipped, e.g. 32
           // wide in 25 gives x = -3.
-          x = (Width - controlWidth) / 2;
-          y = (Height - controlHeight) / 2;
-          rect = new Rectangle(x, y, controlWidth, controlHeight);
-          e.Graphics.DrawImage(moImage, rect, 0, 0, controlWidth, controlHeight, GraphicsUnit.Pixel, att);
+          x = (Width - drawWidth) / 2;
+          y = (Height - drawHeight) / 2;
+          rect = new Rectangle(x, y, drawWidth, drawHeight);
+          e.Graphics.DrawImage(moImage, rect, 0, 0, drawWidth, drawHeight, GraphicsUnit.Pixel, att);
         }
         att.Dispose();
       } else {

@@ -132,27 +132,27 @@ namespace GarroTix.Controls {
 			long range;
 			double perc, span;
 			int percent;
-			int h,w,x,y,idx;
+			int inset,top,fillMax,left,idx;
 			range = max - min;
 			// max - min can wrap to a negative long at the extremes of the type. That case and an
 			// empty client area skip painting.
 			if (range <= 0 || Width <= 0 || Height <= 0) return;
-			perc = (double) (position - min) / (double) range;
+			perc = (double) (position - min) / range;
 			// Example: min 0, max 200 and position 50 give perc 0.25 and a label of 25.
 			percent = (int) Math.Round(perc * 100);
 			if (percent < 0) percent = 0;
 			if (percent > 100) percent = 100;
-			x = Width;
-			y = 0;
-			h = 0;
-			w = 0;
+			fillMax = Width;
+			left = 0;
+			inset = 0;
+			top = 0;
 			// A border reserves one pixel on each side, so the fill area shrinks by 2 in width and
 			// height.
 			if (showBorder) {
-				x = x - 2;
-				y++;
-				w++;
-				h = 2;
+				fillMax = fillMax - 2;
+				left++;
+				top++;
+				inset = 2;
 			}
 			// Fill width scales to the inner width. Width 100 with a border gives span 98, so perc
 			// 0.5 gives idx 49.
@@ -160,14 +160,14 @@ namespace GarroTix.Controls {
 			if (showBorder) span -= 2;
 			idx = (int) Math.Round(perc * span, 0);
 			if (idx < 0) idx = 0;
-			if (idx > x) idx = x;
+			if (idx > fillMax) idx = fillMax;
 			Brush fill = new SolidBrush(fillClr);
 			Brush back = new SolidBrush(BackColor);
 			SolidBrush border = new SolidBrush(borderClr);
 			Brush fore = new SolidBrush(ForeColor);
 			Pen pen = new Pen(border);
-			if (idx > 0) e.Graphics.FillRectangle(fill, new Rectangle(y, w, idx, Height - h));
-			if (idx < Width) e.Graphics.FillRectangle(back, new Rectangle(y + idx, y, Width - h - idx, Height - h));
+			if (idx > 0) e.Graphics.FillRectangle(fill, new Rectangle(left, top, idx, Height - inset));
+			if (idx < Width) e.Graphics.FillRectangle(back, new Rectangle(left + idx, top, Width - inset - idx, Height - inset));
 			Point[] pts = new Point[5];
 			if (showBorder) {
 				pts[0].X = 0;

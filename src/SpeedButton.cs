@@ -384,7 +384,7 @@ if ( caption.Length > 0 ) {
 StringFormat format = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
 format.LineAlignment = StringAlignment.Center;
 format.Alignment = StringAlignment.Center;
-e.Graphics.DrawString( caption, Font, foreBrush, ( RectangleF) bounds, format);
+e.Graphics.DrawString( caption, Font, foreBrush, bounds, format);
 format.Dispose();
 }
 }

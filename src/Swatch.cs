@@ -109,7 +109,7 @@ Brush textBrush = new System.Drawing.SolidBrush(this.ForeColor);
 StringFormat format = new StringFormat(StringFormatFlags.NoWrap | StringFormatFlags.NoClip);
 format.LineAlignment = StringAlignment.Center;
 format.Alignment = StringAlignment.Center;
-e.Graphics.DrawString( EmbeddedResources.ResourceStrings.ReadString(12), Font, textBrush, ( System.Drawing.RectangleF) bounds, format);
+e.Graphics.DrawString( EmbeddedResources.ResourceStrings.ReadString(12), Font, textBrush, bounds, format);
 textBrush.Dispose();
 textBrush = null;
 format.Dispose();
