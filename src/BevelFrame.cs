@@ -71,9 +71,6 @@ this.DoubleBuffered = true;
 			Rectangle		r = new Rectangle(0, 0, Width, Height);
 
 			Brush	bBrush = new SolidBrush(BackColor);
-			Brush	fBrush = new SolidBrush(ForeColor);
-			Brush	hBrush = new SolidBrush(Color.FromKnownColor(KnownColor.ButtonHighlight));
-			Brush	shBrush = new SolidBrush(Color.FromKnownColor(KnownColor.ButtonShadow));
 
 			Pen		rLine = new Pen(Color.FromKnownColor(KnownColor.ButtonHighlight), 1);
 			Pen		bLine = new Pen(Color.FromKnownColor(KnownColor.ButtonShadow), 1);
@@ -196,17 +193,8 @@ this.DoubleBuffered = true;
 				}
 			}	// isSunken
 
-			fBrush.Dispose();
-			fBrush = null;
-
 			bBrush.Dispose();
 			bBrush = null;
-
-			hBrush.Dispose();
-			hBrush = null;
-
-			shBrush.Dispose();
-			shBrush = null;
 
 			rLine.Dispose();
 			rLine = null;
